@@ -31,7 +31,7 @@ public static class DispatcherHelper
 			Dispatcher dispatcher = GetDispatcher();
 			Delegate callback = action;
 			object[] array = new object[0];
-			dispatcher.BeginInvoke(DispatcherPriority.Normal, callback, array);
+			dispatcher.BeginInvoke(DispatcherPriority.Normal, callback);
 		}
 	}
 
@@ -48,7 +48,7 @@ public static class DispatcherHelper
 		EnsureDispatcher();
 		Delegate callback = action;
 		object[] array = new object[0];
-		return GetDispatcher().BeginInvoke(DispatcherPriority.Send, callback, array);
+		return GetDispatcher().BeginInvoke(DispatcherPriority.Send, callback);
 	}
 
 	public static DispatcherOperation PostWithPriority(Action action, DispatcherPriority priority)
@@ -56,7 +56,7 @@ public static class DispatcherHelper
 		EnsureDispatcher();
 		Delegate callback = action;
 		object[] array = new object[0];
-		return GetDispatcher().BeginInvoke(priority, callback, array);
+		return GetDispatcher().BeginInvoke(priority, callback);
 	}
 
 	public static void InvokeOnDispatcher(Action action)

@@ -1,0 +1,6 @@
+public sealed class AppConfig
+{
+    public static AppConfig Instance { get; } = new AppConfig();
+
+    public double LogoSize { get; set; } = 48;
+}
