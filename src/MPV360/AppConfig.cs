@@ -2,5 +2,5 @@ public sealed class AppConfig
 {
     public static AppConfig Instance { get; } = new AppConfig();
 
-    public double LogoSize { get; set; } = 48;
+    public double LogoSize { get; } = 48;
 }
