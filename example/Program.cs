@@ -30,7 +30,7 @@ public static class Program
         DispatcherHelper.RunOnDispatcher(() => channels.LoadItems(live.Items.Cast<M3UEntry>(), LoadMode.Replace, token));
         string host = account.ServerUrl + ":" + account.ServerPort;
         foreach (M3UEntry channel in channels)
-            Console.WriteLine("{0}. {1}  {2}", channel.Index, channel.Name, XtreamService.BuildApiUrl(host, username, password, channel.StreamId, "ts", StreamKind.Live, "live", null, "http://"));
+            Console.WriteLine("{0}. {1}  {2}", channel.Index, channel.Name, XtreamService.BuildApiUrl(host, username, password, channel.StreamId, "ts", channel.Kind, "live", null, "http://"));
 
         PlaylistResult episodes = XtreamService.LoadSeriesAsync(server, username, password, api, account.Series[0].series_id, token).GetAwaiter().GetResult();
         Console.WriteLine("Episodes of {0}:", account.Series[0].name);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -23,28 +24,28 @@ public class BulkObservableCollectionTests
     }
 
     [Fact]
-    public void AppendRaisesOneAddAtTheOldCount()
+    public void AppendRaisesOneResetThatBoundViewsAccept()
     {
         var collection = new BulkObservableCollection<int>(new[] { 1 });
-        var events = new List<NotifyCollectionChangedEventArgs>();
-        collection.CollectionChanged += (s, e) => events.Add(e);
+        var changes = new List<NotifyCollectionChangedAction>();
+        collection.CollectionChanged += (s, e) => changes.Add(e.Action);
 
         collection.LoadItems(new[] { 2, 3 }, LoadMode.Append, CancellationToken.None);
 
         Assert.Equal(new[] { 1, 2, 3 }, collection);
-        var added = Assert.Single(events);
-        Assert.Equal(NotifyCollectionChangedAction.Add, added.Action);
-        Assert.Equal(1, added.NewStartingIndex);
-        Assert.Equal(new[] { 2, 3 }, added.NewItems);
+        Assert.Equal(NotifyCollectionChangedAction.Reset, Assert.Single(changes));
     }
 
     [Fact]
     public void CancelledTokenStopsTheLoading()
     {
         var collection = new BulkObservableCollection<int>(new[] { 1 });
+        var reported = new List<object>();
+        collection.CollectionChanged += (s, e) => reported.AddRange(e.NewItems?.Cast<object>() ?? new object[0]);
 
         collection.LoadItems(new[] { 2 }, LoadMode.Append, new CancellationToken(true));
         Assert.Equal(new[] { 1 }, collection);
+        Assert.Empty(reported);
         collection.LoadItems(new[] { 2 }, LoadMode.Replace, new CancellationToken(true));
         Assert.Empty(collection);
     }

@@ -72,7 +72,7 @@ public class XtreamServiceTests : IClassFixture<XtreamServiceTests.StandIn>
     {
         PlaylistResult result = await XtreamService.LoadChannelsAsync(_standIn.Server, User, Password, Api, "10", None);
 
-        Assert.Equal('L', result.Kind);
+        Assert.Equal('V', result.Kind);
         var movies = result.Items.Cast<M3UEntry>().ToList();
         Assert.Equal(new[] { 1, 2 }, movies.Select(m => m.Index));
         Assert.Equal(new[] { "1001", "1002" }, movies.Select(m => m.StreamId));
@@ -86,8 +86,9 @@ public class XtreamServiceTests : IClassFixture<XtreamServiceTests.StandIn>
     {
         PlaylistResult result = await XtreamService.LoadFilteredChannelsAsync(_standIn.Server, User, Password, Api, "1", None);
 
-        Assert.Equal('V', result.Kind);
+        Assert.Equal('L', result.Kind);
         Assert.Equal(new[] { "City News", "World News" }, result.Items.Cast<M3UEntry>().Select(c => c.Name));
+        Assert.All(result.Items.Cast<M3UEntry>(), c => Assert.Equal(StreamKind.Live, c.Kind));
         Assert.Equal(3, (await XtreamService.LoadFilteredChannelsAsync(_standIn.Server, User, Password, Api, "", None)).Items.Count);
     }
 

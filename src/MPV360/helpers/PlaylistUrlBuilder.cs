@@ -61,7 +61,7 @@ public sealed partial class XtreamService
                 _context.Holder.Entries = new List<M3UEntry>(_channels.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable<XtreamChannels>(_channels, _context.vq, 1, token);
             }
-            return new PlaylistResult(null, _holder.Entries, null, null, 'L', null, null, null, null);
+            return new PlaylistResult(null, _holder.Entries, null, null, 'V', null, null, null, null);
         }, token).ConfigureAwait(false);
     }
 
@@ -83,10 +83,10 @@ public sealed partial class XtreamService
                 double _logoSize = AppConfig.Instance.LogoSize;
                 _entries = new List<M3UEntry>(_channels.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable<XtreamChannels>(_channels, (channel, index) =>
-                    _entries.Add(new M3UEntry(index, channel.name, channel.stream_id.ToString(), channel.stream_icon, _logoSize, channel.container_extension, channel.MediaType, null, 0, StreamKind.Movie)),
+                    _entries.Add(new M3UEntry(index, channel.name, channel.stream_id.ToString(), channel.stream_icon, _logoSize, channel.container_extension, channel.MediaType, null, 0, StreamKind.Live)),
                     1, token);
             }
-            return new PlaylistResult(null, _entries, null, null, 'V', null, null, null, null);
+            return new PlaylistResult(null, _entries, null, null, 'L', null, null, null, null);
         }, token).ConfigureAwait(false);
     }
 

@@ -56,6 +56,6 @@ public sealed class BulkObservableCollection<T0> : ObservableCollection<T0>
 		}
 		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276412)));
 		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276360)));
-		OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, (System.Collections.IList)added, count));
+		OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 	}
 }
