@@ -29,7 +29,7 @@ public static class LocalizedStrings
 		{ 1309266967, "{0}/{3}?username={1}&password={2}&action=get_short_epg&stream_id={4}" },
 	};
 
-	public static string bem(int id)
+	public static string GetString(int id)
 	{
 		return Strings[id];
 	}

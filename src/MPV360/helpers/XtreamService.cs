@@ -105,7 +105,7 @@ public sealed partial class XtreamService
                 _entries = new List<M3UEntry>(_seriesInfo.episodes.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable<KeyValuePair<string, List<XtreamSeriesEpisode>>>(_seriesInfo.episodes, season =>
                     AsyncEnumerableExtensions.ForEachEnumerable<XtreamSeriesEpisode>(season.Value, episode =>
-                        _entries.Add(new M3UEntry(_index++, episode.title, episode.id.ToString(), episode.info?.movie_image, _logoSize, episode.container_extension, LocalizedStrings.bem(1309268217), episode.info?.plot, 0, StreamKind.Series)),
+                        _entries.Add(new M3UEntry(_index++, episode.title, episode.id.ToString(), episode.info?.movie_image, _logoSize, episode.container_extension, LocalizedStrings.GetString(1309268217), episode.info?.plot, 0, StreamKind.Series)),
                         token),
                     token);
             }
@@ -142,12 +142,12 @@ public sealed partial class XtreamService
         if (kind == StreamKind.Live)
         {
             if (StringExtensions.IsNullOrEmpty(suffix))
-                return string.Format(LocalizedStrings.bem(1309268212), prefix, server, username, password, streamId, extension);
-            return string.Format(LocalizedStrings.bem(1309268180), prefix, server, username, mediaPath, password, streamId, extension, suffix);
+                return string.Format(LocalizedStrings.GetString(1309268212), prefix, server, username, password, streamId, extension);
+            return string.Format(LocalizedStrings.GetString(1309268180), prefix, server, username, mediaPath, password, streamId, extension, suffix);
         }
         if (StringExtensions.IsNullOrEmpty(suffix))
-            return string.Format(LocalizedStrings.bem(1309268108), prefix, server, username, mediaPath, password, streamId, extension);
-        return string.Format(LocalizedStrings.bem(1309268180), prefix, server, username, mediaPath, password, streamId, extension, suffix);
+            return string.Format(LocalizedStrings.GetString(1309268108), prefix, server, username, mediaPath, password, streamId, extension);
+        return string.Format(LocalizedStrings.GetString(1309268180), prefix, server, username, mediaPath, password, streamId, extension, suffix);
     }
 
     public static async Task<XtreamPlayerApi> GetAccountInfoAsync(string server, string username, string password, string actionName, CancellationToken token)
@@ -242,35 +242,35 @@ public sealed partial class XtreamService
         switch (action)
         {
             case ApiAction.AccountInfo:
-                return string.Format(LocalizedStrings.bem(1309268064), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309268064), server, username, password, actionName);
             case ApiAction.SeriesCategories:
-                return string.Format(LocalizedStrings.bem(1309268002), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309268002), server, username, password, actionName);
             case ApiAction.VodStreams:
-                return string.Format(LocalizedStrings.bem(1309267913), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267913), server, username, password, actionName);
             case ApiAction.VodStreamsByCategory:
-                return string.Format(LocalizedStrings.bem(1309267859), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309267859), server, username, password, actionName, filter);
             case ApiAction.PlayerApi:
-                return string.Format(LocalizedStrings.bem(1309267765), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267765), server, username, password, actionName);
             case ApiAction.LiveCategories:
-                return string.Format(LocalizedStrings.bem(1309267696), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267696), server, username, password, actionName);
             case ApiAction.LiveStreams:
-                return string.Format(LocalizedStrings.bem(1309267608), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267608), server, username, password, actionName);
             case ApiAction.LiveStreamsByCategory:
-                return string.Format(LocalizedStrings.bem(1309267491), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309267491), server, username, password, actionName, filter);
             case ApiAction.VodCategories:
-                return string.Format(LocalizedStrings.bem(1309267398), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267398), server, username, password, actionName);
             case ApiAction.Series:
-                return string.Format(LocalizedStrings.bem(1309267299), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309267299), server, username, password, actionName);
             case ApiAction.SeriesByCategory:
-                return string.Format(LocalizedStrings.bem(1309267251), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309267251), server, username, password, actionName, filter);
             case ApiAction.SeriesInfo:
-                return string.Format(LocalizedStrings.bem(1309267155), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309267155), server, username, password, actionName, filter);
             case ApiAction.EpgByStream:
-                return string.Format(LocalizedStrings.bem(1309267056), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309267056), server, username, password, actionName, filter);
             case ApiAction.ShortEpg:
-                return string.Format(LocalizedStrings.bem(1309266967), server, username, password, actionName, filter);
+                return string.Format(LocalizedStrings.GetString(1309266967), server, username, password, actionName, filter);
             case ApiAction.UserInfo:
-                return string.Format(LocalizedStrings.bem(1309266830), server, username, password, actionName);
+                return string.Format(LocalizedStrings.GetString(1309266830), server, username, password, actionName);
             default:
                 return StringExtensions.Empty;
         }

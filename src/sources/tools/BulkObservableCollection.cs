@@ -26,7 +26,7 @@ public sealed class BulkObservableCollection<T0> : ObservableCollection<T0>
 	{
 		if (items == null)
 		{
-			throw new ArgumentNullException(LocalizedStrings.bem(1309276391));
+			throw new ArgumentNullException(LocalizedStrings.GetString(1309276391));
 		}
 		CheckReentrancy();
 		if (mode == LoadMode.Replace)
@@ -39,8 +39,8 @@ public sealed class BulkObservableCollection<T0> : ObservableCollection<T0>
 					base.Items.Add(enumerator.Current);
 				}
 			}
-			OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276412)));
-			OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276360)));
+			OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.GetString(1309276412)));
+			OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.GetString(1309276360)));
 			OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			return;
 		}
@@ -54,8 +54,8 @@ public sealed class BulkObservableCollection<T0> : ObservableCollection<T0>
 				base.Items.Add(current);
 			}
 		}
-		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276412)));
-		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.bem(1309276360)));
+		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.GetString(1309276412)));
+		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.GetString(1309276360)));
 		OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 	}
 }

@@ -39,7 +39,7 @@ public static class DispatcherHelper
 	{
 		if (GetDispatcher() == null)
 		{
-			throw new InvalidOperationException(LocalizedStrings.bem(1309272219));
+			throw new InvalidOperationException(LocalizedStrings.GetString(1309272219));
 		}
 	}
 
