@@ -28,10 +28,7 @@ public static class DispatcherHelper
 		}
 		else
 		{
-			Dispatcher dispatcher = GetDispatcher();
-			Delegate callback = action;
-			object[] array = new object[0];
-			dispatcher.BeginInvoke(DispatcherPriority.Normal, callback);
+			GetDispatcher().BeginInvoke(DispatcherPriority.Normal, action);
 		}
 	}
 
@@ -46,17 +43,13 @@ public static class DispatcherHelper
 	public static DispatcherOperation BeginSend(Action action)
 	{
 		EnsureDispatcher();
-		Delegate callback = action;
-		object[] array = new object[0];
-		return GetDispatcher().BeginInvoke(DispatcherPriority.Send, callback);
+		return GetDispatcher().BeginInvoke(DispatcherPriority.Send, action);
 	}
 
 	public static DispatcherOperation PostWithPriority(Action action, DispatcherPriority priority)
 	{
 		EnsureDispatcher();
-		Delegate callback = action;
-		object[] array = new object[0];
-		return GetDispatcher().BeginInvoke(priority, callback);
+		return GetDispatcher().BeginInvoke(priority, action);
 	}
 
 	public static void InvokeOnDispatcher(Action action)
