@@ -44,14 +44,12 @@ public sealed class BulkObservableCollection<T0> : ObservableCollection<T0>
 			OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			return;
 		}
-		int count = Count;
 		List<T0> added = items as List<T0> ?? new List<T0>(items);
 		using (List<T0>.Enumerator enumerator2 = added.GetEnumerator())
 		{
 			while (enumerator2.MoveNext() && !cancellationToken.IsCancellationRequested)
 			{
-				T0 current = enumerator2.Current;
-				base.Items.Add(current);
+				base.Items.Add(enumerator2.Current);
 			}
 		}
 		OnPropertyChanged(new PropertyChangedEventArgs(LocalizedStrings.GetString(1309276412)));
