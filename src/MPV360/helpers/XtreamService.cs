@@ -59,7 +59,7 @@ public sealed partial class XtreamService
                 _context.Holder = _holder;
                 _context.LogoSize = AppConfig.Instance.LogoSize;
                 _context.Holder.Entries = new List<M3UEntry>(_channels.Count);
-                AsyncEnumerableExtensions.ForEachEnumerable<XtreamChannels>(_channels, _context.vq, 1, token);
+                AsyncEnumerableExtensions.ForEachEnumerable<XtreamChannels>(_channels, _context.AddMovieEntry, 1, token);
             }
             return new PlaylistResult(null, _holder.Entries, null, null, 'V', null, null, null, null);
         }, token).ConfigureAwait(false);
